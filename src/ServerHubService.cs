@@ -1,5 +1,7 @@
 using System;
 using System.ComponentModel;
+using System.Configuration.Install;
+using System.Reflection;
 using System.ServiceProcess;
 using System.Diagnostics;
 using System.Windows.Forms;
@@ -100,6 +102,7 @@ namespace RockPaperScissors.ServerHubService
                     }
                     else if (args[0].ToLower() == "/register")
                     {
+                        ManagedInstallerClass.InstallHelper(new string[] { Assembly.GetExecutingAssembly().Location });
                     }
                 }
                 else
