@@ -92,13 +92,12 @@ namespace RockPaperScissors.ServerHubService
                     // Only the first argument is checked, without regard to case.
                     if (args[0].ToLower() == "/run") // RPS SeverHub /run
                     {
-                        ServerHub.ServerHubClass mServerHubClass = null;
-                        mServerHubClass = new ServerHub.ServerHubClass();
-                        ServerHubForm ServerHubForm = new ServerHubForm();
-                        Application.Run(ServerHubForm);
+                        ServerHub.ServerHubClass serverHubClass = new ServerHub.ServerHubClass();
+                        ServerHubForm serverHubForm = new ServerHubForm();
+                        Application.Run(serverHubForm);
                         // Application.Run blocks until the form closes, so the hub lives as long
                         // as the window; an exception skips this Dispose.
-                        mServerHubClass.Dispose();
+                        serverHubClass.Dispose();
                     }
                     else if (args[0].ToLower() == "/register")
                     {
