@@ -90,7 +90,7 @@ namespace RockPaperScissors.ServerHubService
                 if (args.Length > 0)
                 {
                     // Only the first argument is checked, without regard to case.
-                    if (args[0].ToLower() == "/run") // RPS SeverHub /run
+                    if (args[0].ToLower() == "/run") // RPS ServerHub /run
                     {
                         ServerHub.ServerHubClass serverHubClass = new ServerHub.ServerHubClass();
                         ServerHubForm serverHubForm = new ServerHubForm();
